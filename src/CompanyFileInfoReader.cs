@@ -205,8 +205,8 @@ namespace QBBizObjects.DataAccess
         public String getEIN()
         {
             String ein = string.Empty;
-            ProxyToQb m_proxy = new ProxyToQb();
-            ein = m_proxy.GetEIN();
+            ProxyToQb proxy = new ProxyToQb();
+            ein = proxy.GetEIN();
             TraceMessage.Info("QB EIN found: ");
             return ein;
         }
@@ -214,8 +214,8 @@ namespace QBBizObjects.DataAccess
         public String getQBCoreRealmID()
         {
             String realmID = string.Empty;
-            ProxyToQb m_proxy = new ProxyToQb();
-            realmID = m_proxy.GetIUSRealmId();
+            ProxyToQb proxy = new ProxyToQb();
+            realmID = proxy.GetIUSRealmId();
             TraceMessage.Info($"QB Core realm fetched RealmID={realmID}");
             return realmID;
         }
